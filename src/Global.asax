@@ -1,0 +1,1 @@
+<%@ Application Inherits="SpreadsheetService.Global" Language="C#" %>

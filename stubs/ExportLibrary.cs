@@ -106,8 +106,9 @@ namespace Syncfusion.EJ.Export
             using (package)
             {
                 var sheets = package.Workbook.Worksheets.Select(sheet => new { name = sheet.Name });
-                var data = package.Workbook.Worksheets.Select(sheet => Enumerable.Range(1, sheet.Dimension?.End.Row ?? 0)
-                    .Select(r => Enumerable.Range(1, sheet.Dimension.End.Column).Select(c => sheet.Cells[r, c].Value)));
+                var data = from sheet in package.Workbook.Worksheets
+                           let end = sheet.Dimension?.End
+                           select Enumerable.Range(1, end?.Row ?? 0).Select(r => Enumerable.Range(1, end.Column).Select(c => sheet.GetValue(r, c)));
                 return JsonConvert.SerializeObject(new { sheetModel = new { sheets }, sheetData = data });
             }
         }

@@ -1,7 +1,7 @@
 #!/bin/bash
 # Starts the service with ./start.sh, calls each job with curl and prints "N passed, N failed".
 cd "$(dirname "$0")"
-./start.sh & service=$!
+IMPORT_ORIGINS=http://127.0.0.1:8081 ./start.sh & service=$!
 cd "$(mktemp -d)"
 python3 -m http.server 8081 --bind 127.0.0.1 > /dev/null 2>&1 & files=$!
 u=http://127.0.0.1:8080/JSXLExport
@@ -24,7 +24,8 @@ save t.csv ExportToCsv
 printf 'Item,Qty\r\n"Pen, ""blue""",2.5\r\n' | cmp -s - t.csv &&
 [ "$(open -F file=@t.csv)" = '{"sheetModel":{"sheets":[{"name":"Sheet1"}]},"sheetData":[[["Item","Qty"],["Pen, \"blue\"",2.5]]]}' ]; t "csv"
 
-[ "$(open -d url=http://127.0.0.1:8081/t.xlsx)" = "$J" ]; t "url"
+[ "$(open -d url=http://127.0.0.1:8081/t.xlsx)" = "$J" ] &&
+[ "$(open -o /dev/null -w '%{http_code}' -d url=http://localhost:8081/t.xlsx)" = 403 ]; t "url"
 
 printf '\x89PNG' > i.png
 [ "$(open -F 'file=@i.png;type=image/png')" = '{"image":"data:image/png;base64,iVBORw=="}' ]; t "picture"

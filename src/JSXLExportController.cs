@@ -75,6 +75,9 @@ namespace SpreadsheetService
             else if (httpPostedFile.Count == 0)
             {
                 args.Url = HttpContext.Current.Request.Form["url"];
+                //Only from the origins that IMPORT_ORIGINS lists
+                if (!(Environment.GetEnvironmentVariable("IMPORT_ORIGINS") ?? "").Split(' ').Contains(new Uri(args.Url).GetLeftPart(UriPartial.Authority)))
+                    throw new HttpResponseException(System.Net.HttpStatusCode.Forbidden);
                 args.Password = HttpContext.Current.Request.Form["password"];
             }
 
